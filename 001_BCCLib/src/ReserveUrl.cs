@@ -26,9 +26,8 @@ namespace BCCLib
                 rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegKey);
 
                 // The cast requires the value to be stored as a string (REG_SZ); a DWORD value
-                // throws InvalidCastException. A missing key leaves rk null and throws here, so
-                // the "-1" default is never returned.
-                ret = (string)rk.GetValue(RegPortView);
+                // throws InvalidCastException. A missing key or value leaves the "-1" default.
+                ret = (string)rk?.GetValue(RegPortView) ?? ret;
             }
             finally
             {
@@ -38,8 +37,6 @@ namespace BCCLib
                     rk = null;
                 }
             }
-            // A missing value yields null and int.Parse throws, so callers get an exception rather
-            // than a default port.
             return int.Parse(ret);
         }
 
@@ -54,7 +51,7 @@ namespace BCCLib
             {
                 rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegKey);
 
-                ret = (string)rk.GetValue(RegPortRes);
+                ret = (string)rk?.GetValue(RegPortRes) ?? ret;
             }
             finally
             {

@@ -32,5 +32,20 @@ namespace BCCLib.Tests
             }
             Assert.Equal(8082, ReserveUrl.GetRegPortView());
         }
+
+        [Fact]
+        public void GettersGiveMinusOneForAMissingKeyOrValue()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(RegKey, false);
+            Assert.Equal(-1, ReserveUrl.GetRegPortView());
+            Assert.Equal(-1, ReserveUrl.GetRegPortRes());
+
+            using (RegistryKey rk = Registry.LocalMachine.CreateSubKey(RegKey))
+            {
+                rk.SetValue("PortView", "8083");
+            }
+            Assert.Equal(-1, ReserveUrl.GetRegPortRes());
+            Assert.Equal(8083, ReserveUrl.GetRegPortView());
+        }
     }
 }
