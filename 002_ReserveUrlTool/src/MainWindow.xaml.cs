@@ -60,13 +60,13 @@ namespace ReserveUrlTool
                             , ReserveUrl.CreateNetshUrl(nPortView));
                     }
 
-                    // Only a failure to start cmd lands in the catch; netsh errors are shown in
-                    // the console window, so the success message does not prove the reservation
-                    // was made.
+                    // A failure to start cmd lands in the catch; cmd exits with the code of the
+                    // last netsh, the add, so a failed reservation shows the error message.
                     procWizard = Process.Start(psi);
                     procWizard.WaitForExit();
 
-                    tb_info.Text = ReserveUrlTool.Properties.Resources.MsgSucUrlCmd;
+                    tb_info.Text = procWizard.ExitCode == 0 ? ReserveUrlTool.Properties.Resources.MsgSucUrlCmd : ReserveUrlTool.Properties.Resources.MsgErrUrlCmd;
+                    procWizard.Dispose();
                 }
                 catch (Exception)
                 {
@@ -91,7 +91,8 @@ namespace ReserveUrlTool
                     procWizard = Process.Start(psi);
                     procWizard.WaitForExit();
 
-                    tb_info.Text += "\n\n" + ReserveUrlTool.Properties.Resources.MsgSucFirewallCmd;
+                    tb_info.Text += "\n\n" + (procWizard.ExitCode == 0 ? ReserveUrlTool.Properties.Resources.MsgSucFirewallCmd : ReserveUrlTool.Properties.Resources.MsgErrFirewallCmd);
+                    procWizard.Dispose();
                 }
                 catch (Exception)
                 {
