@@ -77,7 +77,7 @@ namespace BCCLib
                 rk = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(RegKey);
 
                 // Written as a string so the getters' string cast can read it back.
-                rk.SetValue(RegPortRes, ((int)port).ToString());
+                rk.SetValue(RegPortRes, port.ToString());
             }
             finally
             {
