@@ -35,7 +35,7 @@ namespace ReserveUrlTool
                 // by an earlier run, and zero or less means none was recorded.
                 int nPortView = ReserveUrl.GetRegPortView();
                 int nPortReserved = ReserveUrl.GetRegPortRes();
-                Process procWizard = null;
+                Process procCmd = null;
                 ProcessStartInfo psi = null;
 
                 psi = new ProcessStartInfo();
@@ -62,11 +62,11 @@ namespace ReserveUrlTool
 
                     // A failure to start cmd lands in the catch; cmd exits with the code of the
                     // last netsh, the add, so a failed reservation shows the error message.
-                    procWizard = Process.Start(psi);
-                    procWizard.WaitForExit();
+                    procCmd = Process.Start(psi);
+                    procCmd.WaitForExit();
 
-                    tb_info.Text = procWizard.ExitCode == 0 ? ReserveUrlTool.Properties.Resources.MsgSucUrlCmd : ReserveUrlTool.Properties.Resources.MsgErrUrlCmd;
-                    procWizard.Dispose();
+                    tb_info.Text = procCmd.ExitCode == 0 ? ReserveUrlTool.Properties.Resources.MsgSucUrlCmd : ReserveUrlTool.Properties.Resources.MsgErrUrlCmd;
+                    procCmd.Dispose();
                 }
                 catch (Exception)
                 {
@@ -88,11 +88,11 @@ namespace ReserveUrlTool
                             , nPortView);
                     }
 
-                    procWizard = Process.Start(psi);
-                    procWizard.WaitForExit();
+                    procCmd = Process.Start(psi);
+                    procCmd.WaitForExit();
 
-                    tb_info.Text += "\n\n" + (procWizard.ExitCode == 0 ? ReserveUrlTool.Properties.Resources.MsgSucFirewallCmd : ReserveUrlTool.Properties.Resources.MsgErrFirewallCmd);
-                    procWizard.Dispose();
+                    tb_info.Text += "\n\n" + (procCmd.ExitCode == 0 ? ReserveUrlTool.Properties.Resources.MsgSucFirewallCmd : ReserveUrlTool.Properties.Resources.MsgErrFirewallCmd);
+                    procCmd.Dispose();
                 }
                 catch (Exception)
                 {
