@@ -36,9 +36,7 @@ namespace ReserveUrlTool
                 int nPortView = ReserveUrl.GetRegPortView();
                 int nPortReserved = ReserveUrl.GetRegPortRes();
                 Process procCmd = null;
-                ProcessStartInfo psi = null;
-
-                psi = new ProcessStartInfo();
+                ProcessStartInfo psi = new ProcessStartInfo();
                 psi.FileName = System.Environment.GetEnvironmentVariable("ComSpec");
                 psi.UseShellExecute = true;
                 psi.CreateNoWindow = false;
